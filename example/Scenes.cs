@@ -106,10 +106,11 @@ public static class Scenes
         manager.coolantFuses.Add(Fuse("CoolantFuse2", -1.6f));
         for (int i = 1; i <= 4; i++)
         {
-            var bolt = Make<BoltLogic>("Bolt" + i, -1f + 0.5f * i, 0.5f, 2f);
+            float x = -1f + 0.5f * i;
+            var bolt = Make<BoltLogic>("Bolt" + i, x, 0.5f, 2f);
             bolt.statusManager = manager;
-            bolt.boltVisual = Make<Rigidbody>("Bolt" + i + "Visual", -1f + 0.5f * i, 0.5f, 2f).gameObject;
-            bolt.ghostVisual = Place("Bolt" + i + "Ghost", -1f + 0.5f * i, 0.5f, 2f);
+            bolt.boltVisual = Make<Rigidbody>("Bolt" + i + "Visual", x, 0.5f, 2f).gameObject;
+            bolt.ghostVisual = Place("Bolt" + i + "Ghost", x, 0.5f, 2f);
             manager.activeBolts.Add(bolt);
         }
         Make<ItemSource>("BoltBox", -2f, 0.5f, 1f).itemToGive = PlayerItemHolder.HeldItem.Bolt;
