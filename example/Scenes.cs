@@ -61,7 +61,7 @@ public static class Scenes
 
     /// <summary>
     /// The bridge: the Player at the origin looking along +z at the wheel and the panels, the
-    /// cabinet behind, the creature's spawn point out in front.
+    /// cabinet ahead to the right, the creature's spawn point out in front.
     /// </summary>
     static void Bridge()
     {
@@ -132,7 +132,7 @@ public static class Scenes
         flash.leverClickSound = Sound();
         flash.flashEnergySound = Sound();
 
-        Make<CabinetDoor>("Cabinet", 0f, 1f, -2f);
+        Make<CabinetDoor>("Cabinet", 2f, 1f, 2f);
 
         var failure = Make<BoltTimedEvent>("Failure");
         failure.boltsToDrop.Add(manager.activeBolts[0]);

@@ -74,6 +74,6 @@ public class CabinetDoor : MonoBehaviour
         playerFwdFlat.Normalize();
 
         float dot = Vector3.Dot(playerFwdFlat, dirToShelf);
-        return dot < viewThreshold;
+        return dot > viewThreshold;
     }
 }

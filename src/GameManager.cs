@@ -165,7 +165,7 @@ public class GameManager : MonoBehaviour
         if (currentSpeed < minTargetSpeed || currentSpeed > maxTargetSpeed)
         {
             lowSpeedTimer += Time.deltaTime;
-            if (lowSpeedTimer >= 15f) GameOver("КРИТИЧЕСКИЙ СБОЙ: Скорость не стабилизирована!");
+            if (lowSpeedTimer >= 15f) GameOver("Скорость не стабилизирована!");
         }
         else
         {
