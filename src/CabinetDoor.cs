@@ -65,15 +65,15 @@ public class CabinetDoor : MonoBehaviour
         // Heights are zeroed so only horizontal direction counts. A player straight above gives a
         // zero direction and a dot of 0.
         Vector3 playerPosFlat = new Vector3(player.position.x, 0, player.position.z);
-        Vector3 shelfPosFlat = new Vector3(transform.position.x, 0, transform.position.z);
+        Vector3 cabinetPosFlat = new Vector3(transform.position.x, 0, transform.position.z);
 
-        Vector3 dirToShelf = (shelfPosFlat - playerPosFlat).normalized;
+        Vector3 dirToCabinet = (cabinetPosFlat - playerPosFlat).normalized;
 
         Vector3 playerFwdFlat = player.forward;
         playerFwdFlat.y = 0;
         playerFwdFlat.Normalize();
 
-        float dot = Vector3.Dot(playerFwdFlat, dirToShelf);
+        float dot = Vector3.Dot(playerFwdFlat, dirToCabinet);
         return dot > viewThreshold;
     }
 }

@@ -14,7 +14,7 @@ public class GameManager : MonoBehaviour
     public float currentSpeed = 10000f;
     public float minTargetSpeed;
     public float maxTargetSpeed;
-    private float lowSpeedTimer;
+    private float outOfRangeTimer;
 
     [Header("Параметры прочности")]
     public float durability = 100f;
@@ -164,12 +164,12 @@ public class GameManager : MonoBehaviour
         // while out of band and resets fully on return.
         if (currentSpeed < minTargetSpeed || currentSpeed > maxTargetSpeed)
         {
-            lowSpeedTimer += Time.deltaTime;
-            if (lowSpeedTimer >= 15f) GameOver("Скорость не стабилизирована!");
+            outOfRangeTimer += Time.deltaTime;
+            if (outOfRangeTimer >= 15f) GameOver("Скорость не стабилизирована!");
         }
         else
         {
-            lowSpeedTimer = 0f;
+            outOfRangeTimer = 0f;
         }
     }
 
