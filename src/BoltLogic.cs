@@ -98,8 +98,7 @@ public class BoltLogic : MonoBehaviour {
 
         // Starts moveDistance out from the rest pose. The side depends on isReverseOrientation.
         Vector3 direction = isReverseOrientation ? Vector3.forward : Vector3.back;
-        Vector3 startPos = initialLocalPos + (direction * moveDistance);
-        boltVisual.transform.localPosition = startPos;
+        boltVisual.transform.localPosition = initialLocalPos + (direction * moveDistance);
         boltVisual.transform.localRotation = initialLocalRot;
         boltVisual.SetActive(true);
         isExtracted = false;

@@ -54,8 +54,7 @@ public class CabinetDoor : MonoBehaviour
 
     void UpdateTarget()
     {
-        Vector3 currentTargetVector = isOpen ? openedRotation : closedRotation;
-        targetRotation = Quaternion.Euler(currentTargetVector);
+        targetRotation = Quaternion.Euler(isOpen ? openedRotation : closedRotation);
     }
 
     bool IsPlayerLookingAtMe()

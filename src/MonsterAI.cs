@@ -76,8 +76,7 @@ public class MonsterAI : MonoBehaviour
             direction.y = 0; 
             transform.position += direction * moveSpeed * Time.deltaTime;
 
-            Quaternion lookRotation = Quaternion.LookRotation(direction);
-            transform.rotation = lookRotation * Quaternion.Euler(rotationOffset);
+            transform.rotation = Quaternion.LookRotation(direction) * Quaternion.Euler(rotationOffset);
         }
 
         UpdateVolume(distance);
